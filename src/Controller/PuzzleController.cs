@@ -331,7 +331,7 @@ namespace Ixritra.Controller
       if (solved && pi.fired && solvedWaitTime < 0)
       {
         // If the game is in main levels mode.
-        if (levelManager.GetLevelMode() == LevelMode.STANDARD)
+        if (levelManager.GetLevelMode() == LevelMode.HANDMADE)
         {
           // It it's the last level, start 2nd mode from level 1.
           if (levelManager.currentLevel.index == levelManager.HandmadeLevelCount()) ChangeLevel(1, LevelMode.INFINITY);
