@@ -23,8 +23,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0) => Engine.Destroy(obj, t);
 
-        public override string ToString() => name;
-
         // Fields the engine copies and fills: public ones and those marked SerializeField.
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
