@@ -63,8 +63,6 @@ namespace UnityEngine
             return component;
         }
 
-        internal void RemoveComponent(Component component) { components.Remove(component); }
-
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         internal IEnumerable<T> All<T>() => components.OfType<T>();
 
@@ -236,12 +234,10 @@ namespace UnityEngine
             {
                 if (d.at > now) continue;
                 destroys.Remove(d);
-                if (d.target is Component c) c.gameObject.RemoveComponent(c);
-                else if (d.target is GameObject go)
-                {
-                    go.transform.SetParent(null);
-                    foreach (GameObject g in go.SelfAndDescendants().ToArray()) { g.inScene = false; scene.Remove(g); }
-                }
+                // The scripts destroy only GameObjects.
+                GameObject go = (GameObject)d.target;
+                go.transform.SetParent(null);
+                foreach (GameObject g in go.SelfAndDescendants().ToArray()) { g.inScene = false; scene.Remove(g); }
             }
         }
 
