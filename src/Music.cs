@@ -4,14 +4,20 @@ namespace Ixritra
 {
     public class Music : MonoBehaviour
     {
+        OptionChanged<bool> onMusicChange;
+
         void Start()
         {
-            // Handler is never removed, so it stays attached to the shared Options after this
-            // object is destroyed.
-            Options.Get().OnMusicChange += delegate (bool value) {
+            // The handler is kept so that OnDestroy takes it off the shared Options again.
+            Options.Get().OnMusicChange += onMusicChange = delegate (bool value) {
                 GetComponent<AudioSource>().enabled = Options.Get().IsMusicEnabled();
             };
             GetComponent<AudioSource>().enabled = Options.Get().IsMusicEnabled();
+        }
+
+        void OnDestroy()
+        {
+            Options.Get().OnMusicChange -= onMusicChange;
         }
     }
 }

@@ -188,12 +188,12 @@ namespace Ixritra.Tests
         public void InfinityLevelsRepeatStayInsideTheGridAndFixOnlyEnclosedPieces()
         {
             Scene s = Start(7, LevelMode.INFINITY);
-            Transform[] pieces = s.structure.transform.Cast<Transform>().ToArray();
             string Layout() => string.Join(";", s.structure.transform.Cast<Transform>().Select(t => t.localPosition + "" + t.localRotation * new Vector3(1, 2, 3)));
             string first = Layout();
             s.controller.ChangeLevel(7, LevelMode.INFINITY);
             s.Run(6);
             Assert.Equal(first, Layout());
+            Transform[] pieces = s.structure.transform.Cast<Transform>().ToArray();
 
             Vector3[] at = pieces.Select(t => t.localPosition).ToArray();
             Assert.All(at, p => Assert.True(Math.Abs(p.x) < 1.6f && Math.Abs(p.y) < 1.6f && Math.Abs(p.z) < 1.1f));
@@ -254,6 +254,12 @@ namespace Ixritra.Tests
             Assert.False(o.IsMusicEnabled() || o.IsWeatherEnabled() || o.IsSocialEnabled() || !o.IsBackgroundEnabled());
             Assert.False(s.music.enabled || s.weather[0].activeSelf || s.plainBackground.activeSelf);
             Assert.True(s.background.activeSelf);
+
+            // A destroyed music object leaves no handler behind to throw on the next toggle.
+            UnityEngine.Object.Destroy(s.music.gameObject);
+            s.Run(0.1f);
+            o.SetMusicEnabled(true);
+            Assert.True(o.IsMusicEnabled());
         }
 
         [Fact]

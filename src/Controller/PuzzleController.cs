@@ -83,8 +83,8 @@ namespace Ixritra.Controller
       Options.Get().OnWeatherChange += (value) =>
       {
         // Level 1 maps to entry 0, and higher indices wrap around the table. This must pick the
-        // same entry that level start activated.
-        int backgroundFXIndex = (levelManager.currentLevel.index - 1) % backgroundFXTable.Length;
+        // same entry that level start activated, so it takes the same Math.Abs.
+        int backgroundFXIndex = Math.Abs((levelManager.currentLevel.index - 1) % backgroundFXTable.Length);
         backgroundFXTable[backgroundFXIndex].SetActive(value);
       };
 
@@ -260,9 +260,9 @@ namespace Ixritra.Controller
         if (axis == 'z') axis = 'x';
         else if (axis == 'x') axis = 'z';
       }
-      // This compares the Euler yaw exactly, so it only flips the direction at exactly 180 (x) or
-      // 270 (z) degrees.
-      if ((rot.y == 180 && axis == 'x') || (rot.y == 270 && axis == 'z')) dir *= -1;
+      // The direction flips near 180 (x) or 270 (z) degrees, in the same 30-degree windows as the
+      // swap above, since the yaw read back from the rotation is rarely exact.
+      if ((rot.y > 150 && rot.y < 210 && axis == 'x') || (rot.y < 300 && rot.y > 240 && axis == 'z')) dir *= -1;
       if (axis == 'x') StartCoroutine(CoroutineRotatePiece(focusedPiece, structure.transform.right, dir));
       else if (axis == 'y') StartCoroutine(CoroutineRotatePiece(focusedPiece, structure.transform.up, dir));
       else if (axis == 'z') StartCoroutine(CoroutineRotatePiece(focusedPiece, structure.transform.forward, dir));
@@ -505,7 +505,8 @@ namespace Ixritra.Controller
       }
       else if (interaction.fired)
       {
-        Ray r = Camera.main.ScreenPointToRay(pieceInteractionPoint);
+        // A touch is cast from where it began; a mouse click from the pointer.
+        Ray r = Camera.main.ScreenPointToRay(Input.touchCount > 0 ? (Vector3)pieceInteractionPoint : Input.mousePosition);
         RaycastHit hit;
         if (Physics.Raycast(r, out hit, 1000)) interaction.pieceClicked = hit.collider.gameObject;
       }

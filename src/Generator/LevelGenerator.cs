@@ -190,10 +190,11 @@ namespace Ixritra.Generator
                     }
                 }
 
-                // After the cap, regenerate with level 1; the finally block below still
-                // instantiates whatever is in the table first, so pieces from this attempt also
-                // end up in the structure.
-                if (iteracoes == 3000) {
+                // The loop leaves with iteracoes at 3001 only when the cap ran out; a layout that
+                // closed on the last step breaks at 3000. After the cap, the table is cleared and
+                // level 1 is generated instead, so the finally block below adds no piece from this
+                // attempt.
+                if (iteracoes > 3000) {
                     Debug.LogError("Could not generate level");
                     _pieceTable.Clear();
                     return new LevelGenerator().Generate(1, structure, levelMaterialTable);

@@ -38,7 +38,7 @@ namespace UnityEngine
         readonly List<Component> components = new List<Component>();
         public int layer;
         public bool activeSelf { get; private set; } = true;
-        internal bool inScene;
+        internal bool inScene, destroyed;
 
         public GameObject(string name = "GameObject") : this(name, true) { }
 
@@ -102,7 +102,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T GetComponent<T>() => gameObject.destroyed ? throw new UnityException("The object of type " + GetType().Name + " has been destroyed but you are still trying to access it.") : gameObject.GetComponent<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
         public T GetComponentInParent<T>()
@@ -237,7 +237,13 @@ namespace UnityEngine
                 // The scripts destroy only GameObjects.
                 GameObject go = (GameObject)d.target;
                 go.transform.SetParent(null);
-                foreach (GameObject g in go.SelfAndDescendants().ToArray()) { g.inScene = false; scene.Remove(g); }
+                foreach (GameObject g in go.SelfAndDescendants().ToArray())
+                {
+                    foreach (MonoBehaviour b in g.All<MonoBehaviour>()) Call(b, "OnDestroy");
+                    g.inScene = false;
+                    g.destroyed = true;
+                    scene.Remove(g);
+                }
             }
         }
 

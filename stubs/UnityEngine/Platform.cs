@@ -29,6 +29,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         // The host has no mouse.
         public static bool GetMouseButtonUp(int button) => false;
+        public static Vector3 mousePosition => Vector3.zero;
     }
 
     public enum SystemLanguage { Chinese, Dutch, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish }
