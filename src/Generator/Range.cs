@@ -18,7 +18,7 @@ namespace Ixritra.Generator
         {
 			// Halves round to even, so 2.5 counts as 2 and 3.5 as 4.
 			var i = Mathf.RoundToInt(f);
-			return Mathf.RoundToInt(i) >= min && Mathf.RoundToInt(i) <= max;
+			return i >= min && i <= max;
         }
     }
 }
