@@ -553,10 +553,10 @@ namespace Ixritra.Controller
         float prevPosDist = (t0_prevPos - t1_prevPos).magnitude;
         float currentPosDist = (t0.position - t1.position).magnitude;
 
-        Vector2 cur_posMid = t0_prevPos + (t1_prevPos - t0_prevPos) / 2;
-        Vector2 prev_posMid = t0.position + (t1.position - t0.position) / 2;
+        Vector2 prev_posMid = t0_prevPos + (t1_prevPos - t0_prevPos) / 2;
+        Vector2 cur_posMid = t0.position + (t1.position - t0.position) / 2;
 
-        interaction.cameraTranslate = cur_posMid - prev_posMid;
+        interaction.cameraTranslate = prev_posMid - cur_posMid;
         // Spreading the fingers apart gives a negative value, which narrows the field of view and
         // zooms in.
         interaction.cameraFovChange = prevPosDist - currentPosDist;
