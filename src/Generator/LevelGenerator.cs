@@ -215,8 +215,8 @@ namespace Ixritra.Generator
                     go.transform.localRotation = p.Rotation;
                     go.name = p.Name;
 
-                    bool hasLeft = false;
-                    bool hasRight = false;
+                    bool surroundedOnX = false;
+                    bool surroundedOnZ = false;
                     Vector3 neighbour = new Vector3(p.Position.x, p.Position.y, p.Position.z);
 
                     // A piece counts as surrounded on x only if there are pieces both below and
@@ -230,7 +230,7 @@ namespace Ixritra.Generator
                             {
                                 if (_pieceTable.ContainsKey(hash(neighbour)))
                                 {
-                                    hasLeft = true;
+                                    surroundedOnX = true;
                                 }
                             }
                         }
@@ -239,8 +239,7 @@ namespace Ixritra.Generator
 
                     neighbour = new Vector3(p.Position.x, p.Position.y, p.Position.z);
 
-                    // Same test along z; hasRight means pieces exist both in front of and behind
-                    // it.
+                    // Same test along z: pieces both in front of and behind it.
                     for (neighbour.z = _zRange.min; Mathf.Round(neighbour.z) < Mathf.Round(p.Position.z); neighbour.z++)
                     {
                         if (_pieceTable.ContainsKey(hash(neighbour)))
@@ -249,7 +248,7 @@ namespace Ixritra.Generator
                             {
                                 if (_pieceTable.ContainsKey(hash(neighbour)))
                                 {
-                                    hasRight = true;
+                                    surroundedOnZ = true;
                                 }
                             }
                         }
@@ -257,7 +256,7 @@ namespace Ixritra.Generator
 
                     // Pieces enclosed on both axes keep their solved rotation and get material 1;
                     // all others get material 0 and a random rotation for the player to fix.
-                    if (hasLeft && hasRight)
+                    if (surroundedOnX && surroundedOnZ)
                     {
                         go.GetComponent<Renderer>().material = levelMaterialTable[1];
 
